@@ -98,8 +98,8 @@ namespace ThrottleExplorer
         {
             Ordering = Kind;
             w.FilesLayer.Clear();
-            // Every folder but the device root "\" gets a ".." entry leading to its parent.
-            if (CurrentFolder.fileInfo.FullName != "\\")
+            // Every folder but the root gets a ".." entry leading to its parent.
+            if ((CurrentFolder.fileInfo as DirectoryInfo).Parent != null)
             {
                 w.FilesLayer.AddItem(null, "..", null, ImageFactory.GetInstance(Instance.Skin.Up), new ActionOpenFolder((CurrentFolder.fileInfo as DirectoryInfo).Parent.FullName));
             }

@@ -245,6 +245,9 @@ namespace ThrottleExplorer
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.ClientSize = new System.Drawing.Size(240, 320);
             this.ControlBox = false;
+            // Full screen as on the device: no frame, at the top left corner.
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Location = new System.Drawing.Point(0, 0);
             this.MinimizeBox = false;
             this.Name = "ThrottleExplorerMain";

@@ -5,7 +5,7 @@ namespace ThrottleExplorer.Util
 {
     public class GraphicsWrapper : IDisposable
     {
-        private Graphics g;
+        private System.Drawing.Graphics g;
 
         public Region Clip
         {
@@ -23,7 +23,7 @@ namespace ThrottleExplorer.Util
         private Boolean releasable = true;
         public Point Cero = new Point(0, 0);
 
-        public GraphicsWrapper(Graphics g)
+        public GraphicsWrapper(System.Drawing.Graphics g)
         {
             this.g = g;
         }
@@ -106,7 +106,7 @@ namespace ThrottleExplorer.Util
 
        public GraphicsWrapper(IntPtr hdc)
         {
-            g = Graphics.FromHdc(hdc);
+            g = System.Drawing.Graphics.FromHdc(hdc);
         }
 
         public IntPtr GetHdc()
@@ -116,6 +116,8 @@ namespace ThrottleExplorer.Util
                 try 
                 {
                     hdc = g.GetHdc(); 
+                    // A held HDC keeps the Graphics busy; the HDC stays usable after release.
+                    g.ReleaseHdc(hdc);
                     return hdc; 
                 }
                 catch (Exception) { }

@@ -123,7 +123,7 @@ namespace ThrottleExplorer.Util.Images {
                         break;
                     case Mode.Managed:
                         bm = new Bitmap(Width, Height, PixelFormat.Format32bppRgb);
-                        g = new GraphicsWrapper(Graphics.FromImage(bm));
+                        g = new GraphicsWrapper(System.Drawing.Graphics.FromImage(bm));
                         // The Graphics keeps its HDC acquired for the life of the buffer, so hDC
                         // stays valid for Paint.
                         hDC = g.GetHdc();

@@ -1,0 +1,4 @@
+namespace ThrottleExplorer.Util
+{
+    public delegate void VoidDelegate();
+}

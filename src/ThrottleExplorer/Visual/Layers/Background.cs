@@ -1,0 +1,16 @@
+using System.Drawing;
+using ThrottleExplorer.Util;
+
+namespace ThrottleExplorer.Visual.Layers
+{
+    /// <summary>
+    /// Paints the whole form in the skin's background colour.
+    /// </summary>
+    public class Background : Layer
+    {
+        protected override void OnPaint(GraphicsWrapper gw)
+        {
+            gw.FillRectangle(new SolidBrush(Controler.Instance.Skin.SeparatorColor), new Rectangle(0, 0, Width, Height));
+        }
+    }
+}
