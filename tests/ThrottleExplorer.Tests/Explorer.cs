@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -21,6 +22,20 @@ namespace ThrottleExplorer.Tests
     class Explorer : ThrottleExplorerMain
     {
         static Control invoker;
+
+        /// <summary>
+        /// Where the stand-in for xdg-open, the system's handler, writes the file it was given.
+        /// </summary>
+        public static readonly string Opened = Path.Combine(Path.GetTempPath(), "te-opened");
+
+        static Explorer()
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "te-bin");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + Opened + "\n");
+            Process.Start("chmod", "+x " + bin + "/xdg-open").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+        }
 
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "te-" + Guid.NewGuid().ToString("N"));
 
@@ -115,7 +130,30 @@ namespace ThrottleExplorer.Tests
 
         public static Point Center(Drawer d)
         {
-            return new Point(d.Left + (d.Width + 2 * d.PaddingX) / 2, d.Top + d.Height / 2);
+            return new Point(d.Left + d.Width / 2, d.Top + d.Height / 2);
+        }
+
+        /// <summary>
+        /// Entries of the menu open now: a bar's menu, the file menu or a drawer's own list.
+        /// </summary>
+        public List<Drawer> OpenItems()
+        {
+            Visual.Item open = Visual.Layers.Menu.Instance.SelectedItem ?? ToolsLayer.SelectedItem;
+            return open is DrawerGroup ? ((DrawerGroup)open).Items : ((Drawer)open).Items;
+        }
+
+        /// <summary>
+        /// Taps a button of a bar, then the entry of the menu it opened.
+        /// </summary>
+        public void Choose(Drawer button, string entry)
+        {
+            Tap(Center(button));
+            Choose(entry);
+        }
+
+        public void Choose(string entry)
+        {
+            Tap(Center(Entry(OpenItems(), entry)));
         }
 
         /// <summary>

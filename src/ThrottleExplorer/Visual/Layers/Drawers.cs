@@ -59,6 +59,7 @@ namespace ThrottleExplorer.Visual.Layers {
             dm.Items.Add(new Drawer(null, "Uncollapse all", new SetScrollingCollapsedState(false)));
             dm.Items.Add(new Drawer(null, "New folder", new NewFolder()));
             dm.Items.Add(new Drawer(null, "Refresh", new Refresh()));
+            dm.Items.Add(new Drawer(null, "Remove favorite", new ActionRemoveFavorite(null)));
             dm.Items.Add(new Drawer(null, "Exit", new Exit()));
             dm.Items.Add(new Drawer(null, "About", new About()));
             bottom.Left.Add(da);
@@ -83,10 +84,11 @@ namespace ThrottleExplorer.Visual.Layers {
             bottom.SetControlSize(new Util.GraphicsWrapper(g));
             top.Top = 0;
 
-            // This menu is built here but is not attached to either bar.
+            // This menu is not attached to either bar: holding a row in the file list opens it.
             popupmenu = new DrawerMenu(this, "Tools");
             popupmenu.Items.Add(new Drawer(null, "Copy", new CopyFile()));
             popupmenu.Items.Add(new Drawer(null, "Paste", new PasteFile()));
+            popupmenu.Items.Add(new Drawer(null, "Rename", new Rename()));
             popupmenu.Items.Add(new Drawer(null, "Properties", new FileProperties()));
             popupmenu.Items.Add(new Drawer(null, "Send using Bluetooth...", new SendBT()));
             popupmenu.Items.Add(new Drawer(null, "Delete", new DeleteFile()));
