@@ -61,6 +61,10 @@ namespace ThrottleExplorer.Tests
             Exception error = null;
             invoker.Invoke((MethodInvoker)delegate
             {
+                // A new start of the program: nothing copied, the first ordering.
+                Controler.Instance.copyfile = null;
+                Controler.Instance.Ordering = Model.Group.Kind.Alphabetical;
+                Util.GlobalSettings.Favorites = new List<string>();
                 Explorer x = new Explorer();
                 try
                 {
@@ -190,6 +194,26 @@ namespace ThrottleExplorer.Tests
         {
             foreach (Control c in new ArrayList(f.Controls))
                 if (c is Button && c.Text.Replace("&", "") == button) ((Button)c).PerformClick();
+        }
+
+        /// <summary>
+        /// Types into the text box of an input dialog and confirms it.
+        /// </summary>
+        public static void Type(Form f, string text)
+        {
+            foreach (Control c in f.Controls)
+                if (c is TextBox) c.Text = text;
+            Press(f, "OK");
+        }
+
+        /// <summary>
+        /// Pumps events until done holds, for at most five seconds.
+        /// </summary>
+        public bool Wait(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (!done() && DateTime.Now < end) Pump(20);
+            return done();
         }
 
         public static string MessageText(Form f)
