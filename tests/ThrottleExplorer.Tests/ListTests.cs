@@ -128,6 +128,8 @@ namespace ThrottleExplorer.Tests
                 x.Hold(x.Row("a.txt"));
                 Assert.Equal("a.txt", x.FilesLayer.LastSelectedItem.Text);
                 Assert.Same(x.ToolsLayer.popupmenu, x.ToolsLayer.SelectedItem);
+                Drawer copy = x.ToolsLayer.popupmenu.Items[0];
+                Assert.True(copy.Left + copy.Width + 2 * copy.PaddingX <= x.Width);
                 Assert.Contains("Rename", x.OpenItems().ConvertAll(d => d.Text));
                 Assert.False(new PasteFile().CanBeRunned());
                 x.Tap(new Point(1, x.FilesLayer.FocusArea.Bottom - 1));

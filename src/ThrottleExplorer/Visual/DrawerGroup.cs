@@ -50,11 +50,12 @@ namespace ThrottleExplorer.Visual {
                     Top = Parent.FocusArea.Bottom - X;
                 }
 
-                // Assumes Items holds at least one row. This changes the stored Left for later
-                // paints, while the rows below are still laid out from l.
+                // Assumes Items holds at least one row. Shifts the menu left when it would pass the
+                // right edge.
                 if (l + Y + Items[0].PaddingX * 2 > Parent.Width) {
                     Left = Parent.Width - Y - Items[0].PaddingX * 2;
                 }
+                l = Left;
 
                 t = Top;
                 // A negative coordinate means the menu is centred on that axis.
