@@ -114,10 +114,7 @@ namespace ThrottleExplorer.Tests
         /// </summary>
         public List<Visual.Layers.Scrollable.Item> Rows()
         {
-            List<Visual.Layers.Scrollable.Item> rows = new List<Visual.Layers.Scrollable.Item>(FilesLayer.items);
-            foreach (Visual.Layers.Scrollable.Group g in FilesLayer.groups)
-                if (g.Visible) rows.AddRange(g.Items);
-            return rows;
+            return new List<Visual.Layers.Scrollable.Item>(FilesLayer.Rows(false));
         }
 
         public List<string> Names()

@@ -11,13 +11,11 @@ namespace ThrottleExplorer.Model
 
         public string name;
         private string value;
-        public Kind kind;
 
         public Group(string key, string value, Kind kind)
         {
             this.name = key;
             this.value = value;
-            this.kind = kind;
         }
 
         internal class Comparer : Comparer<Group>

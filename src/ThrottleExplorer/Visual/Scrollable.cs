@@ -21,7 +21,7 @@ namespace ThrottleExplorer.Visual
         /// </summary>
         const int DragThreshold = 8;
 
-        internal List<Layers.Scrollable.Item> items = new List<Layers.Scrollable.Item>();
+        private List<Layers.Scrollable.Item> items = new List<Layers.Scrollable.Item>();
         public List<Group> groups = new List<Group>();
         public Layers.Scrollable.Item LastSelectedItem = null;
 
@@ -56,7 +56,7 @@ namespace ThrottleExplorer.Visual
 
         public void Clear()
         {
-            foreach (Layers.Scrollable.Item it in AllItems())
+            foreach (Layers.Scrollable.Item it in Rows(true))
                 if (it.Image != null) it.Image.Dispose();
             items.Clear();
             groups.Clear();
@@ -67,11 +67,16 @@ namespace ThrottleExplorer.Visual
             listHeight = 0;
         }
 
-        private IEnumerable<Layers.Scrollable.Item> AllItems()
+        /// <summary>
+        /// Ungrouped rows, then the rows of each group; those of collapsed groups only when
+        /// collapsedToo.
+        /// </summary>
+        internal IEnumerable<Layers.Scrollable.Item> Rows(bool collapsedToo)
         {
             foreach (Layers.Scrollable.Item it in items) yield return it;
             foreach (Group gr in groups)
-                foreach (Layers.Scrollable.Item it in gr.Items) yield return it;
+                if (collapsedToo || gr.Visible)
+                    foreach (Layers.Scrollable.Item it in gr.Items) yield return it;
         }
 
         public Layers.Scrollable.Item CreateItem(FileSystemInfo tag, string text, string description, ThrottleImage image, Action action)
@@ -164,18 +169,10 @@ namespace ThrottleExplorer.Visual
             item = null;
             group = null;
             int y = Y - FocusArea.Top + listStart;
-            foreach (Layers.Scrollable.Item it in AllVisibleItems())
+            foreach (Layers.Scrollable.Item it in Rows(false))
                 if (y >= it.Top && y < it.Top + it.Height) item = it;
             foreach (Group gr in groups)
                 if (y >= gr.Top && y < gr.Top + gr.Height) group = gr;
-        }
-
-        private IEnumerable<Layers.Scrollable.Item> AllVisibleItems()
-        {
-            foreach (Layers.Scrollable.Item it in items) yield return it;
-            foreach (Group gr in groups)
-                if (gr.Visible)
-                    foreach (Layers.Scrollable.Item it in gr.Items) yield return it;
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
