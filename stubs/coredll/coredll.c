@@ -4,7 +4,6 @@
  * placeholders, and minimizing the window, which iconifies its top-level X window.
  */
 #include <stdint.h>
-#include <stdio.h>
 #include <string.h>
 #include <sys/stat.h>
 #include <X11/Xlib.h>
@@ -25,7 +24,6 @@ GpStatus GdipCreateBitmapFromScan0(int width, int height, int stride, int format
 GpStatus GdipBitmapSetPixel(GpBitmap *bitmap, int x, int y, uint32_t color);
 GpStatus GdipDisposeImage(GpBitmap *image);
 
-#define SHGFI_SMALLICON 0x1
 #define SW_MINIMIZED 6
 #define PixelFormat32bppARGB 0x26200A
 
@@ -48,14 +46,13 @@ void *ReleaseCapture(void)
     return (void *)1;
 }
 
-/* A square placeholder icon: one colour for folders, one for files, 32 px or 16 px. */
+/* A 32 px square placeholder icon: one colour for folders, one for files. */
 void *SHGetFileInfo(const char *pszPath, uint32_t dwFileAttributes, SHFILEINFO *psfi, uint32_t cbSizeFileInfo, uint32_t uFlags)
 {
     static uintptr_t token = 0;
     char path[4096];
-    const char *name, *ext;
     struct stat st;
-    int folder, size = (uFlags & SHGFI_SMALLICON) ? 16 : 32, x, y;
+    int folder, size = 32, x, y;
     GpBitmap *icon = NULL;
     size_t i;
 
@@ -67,20 +64,8 @@ void *SHGetFileInfo(const char *pszPath, uint32_t dwFileAttributes, SHFILEINFO *
         path[i] = pszPath[i] == '\\' ? '/' : pszPath[i];
     path[i] = 0;
     folder = stat(path, &st) == 0 && S_ISDIR(st.st_mode);
-    while (i > 1 && path[i - 1] == '/')
-        path[--i] = 0;
-    name = strrchr(path, '/');
-    name = name && name[1] ? name + 1 : path;
-    ext = strrchr(name, '.');
 
     memset(psfi, 0, sizeof(*psfi));
-    snprintf(psfi->szDisplayName, sizeof(psfi->szDisplayName), "%s", name);
-    if (folder)
-        strcpy(psfi->szTypeName, "Folder");
-    else if (ext && ext[1] && strlen(ext) < 40)
-        strcat(strcpy(psfi->szTypeName, ext + 1), " File");
-    else
-        strcpy(psfi->szTypeName, "File");
 
     if (GdipCreateBitmapFromScan0(size, size, 0, PixelFormat32bppARGB, NULL, &icon) != 0)
         return NULL;

@@ -13,11 +13,11 @@ namespace ThrottleExplorer.Tests
         {
             Explorer.Run(x =>
             {
-                x.Make("a.txt", "payload");
+                x.Make("50%25.txt", "payload");
                 x.Make("Sub", null);
                 string device = x.Make("devices/00AA11BB22CC", null);
                 x.Open(x.Folder);
-                x.Hold(x.Row("a.txt"));
+                x.Hold(x.Row("50%25.txt"));
                 Assert.False(new SendBT().CanBeRunned());
                 Environment.SetEnvironmentVariable("BLUETOOTH_DEVICES", Path.GetDirectoryName(device));
                 try
@@ -33,10 +33,10 @@ namespace ThrottleExplorer.Tests
                         Explorer.Press(f, "OK");
                         Explorer.Answer(g => { status = Explorer.MessageText(g); Explorer.Press(g, "OK"); });
                     });
-                    x.Hold(x.Row("a.txt"));
+                    x.Hold(x.Row("50%25.txt"));
                     x.Choose("Send using Bluetooth...");
                     Assert.Equal("OK", status);
-                    Assert.Equal("payload", File.ReadAllText(Path.Combine(device, "a.txt")));
+                    Assert.Equal("payload", File.ReadAllText(Path.Combine(device, "50%25.txt")));
                 }
                 finally
                 {

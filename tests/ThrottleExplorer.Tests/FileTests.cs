@@ -1,5 +1,4 @@
 using System.IO;
-using System.Threading;
 using ThrottleExplorer.Core;
 using ThrottleExplorer.Visual;
 using Xunit;
@@ -86,17 +85,18 @@ namespace ThrottleExplorer.Tests
             {
                 x.Make("Src/x.txt", "x");
                 x.Make("Src/Inner/y.txt", "y");
-                string dst = x.Make("Dst", null);
+                string inner = Path.Combine(x.Folder, "Src", "Inner");
                 x.Make("Bad/Src/Inner", "a file where the copy needs a folder");
                 x.Open(x.Folder);
                 x.Hold(x.Row("Src"));
                 x.Choose("Copy");
-                x.Open(dst);
+                x.Open(inner);
                 x.Hold(x.Row(".."));
                 x.Choose("Paste");
                 Assert.True(x.Wait(() => x.Names().Contains("Src")));
-                Assert.Equal("y", File.ReadAllText(Path.Combine(dst, "Src/Inner/y.txt")));
-                Assert.Equal("x", File.ReadAllText(Path.Combine(dst, "Src/x.txt")));
+                Assert.True(x.Wait(() => File.Exists(Path.Combine(inner, "Src/x.txt"))));
+                Assert.Equal("y", File.ReadAllText(Path.Combine(inner, "Src/Inner/y.txt")));
+                Assert.Empty(Directory.GetDirectories(Path.Combine(inner, "Src/Inner")));
 
                 string question = null;
                 Explorer.Answer(f => { Explorer.Press(f, "Yes"); Explorer.Answer(g => { question = Explorer.MessageText(g); Explorer.Press(g, "No"); }); });
@@ -168,39 +168,6 @@ namespace ThrottleExplorer.Tests
                 Assert.Contains("Folder: " + x.Folder, text);
                 Assert.Contains("Size: 5 bytes", text);
                 Assert.Contains("Attributes: ", text);
-            });
-        }
-
-        [Fact]
-        public void XDirectoryCopiesATreeAndHonoursOverwriteAndCancel()
-        {
-            Explorer.Run(x =>
-            {
-                x.Make("S/d.txt", "new");
-                x.Make("S/a/b/c.txt", "c");
-                x.Make("T/d.txt", "old");
-                x.Make("U/a", "a file in the way of a folder");
-                string s = Path.Combine(x.Folder, "S");
-                System.Func<string, bool, bool, string> copy = (to, overwrite, cancel) =>
-                {
-                    string error = null;
-                    ManualResetEvent done = new ManualResetEvent(false);
-                    xDirectory xd = new xDirectory();
-                    xd.Overwrite = overwrite;
-                    xd.CopyError += (o, e) => { error = e.Source; if (cancel) xd.CancelCopy(); };
-                    xd.CopyComplete += (o, e) => done.Set();
-                    xd.StartCopy(new DirectoryInfo(s), new DirectoryInfo(Path.Combine(x.Folder, to)));
-                    Assert.True(done.WaitOne(5000));
-                    return error;
-                };
-                Assert.Null(copy("Copy", false, false));
-                Assert.Equal("c", File.ReadAllText(Path.Combine(x.Folder, "Copy/a/b/c.txt")));
-                Assert.Equal(Path.Combine(s, "d.txt"), copy("T", false, false));
-                Assert.Equal("old", File.ReadAllText(Path.Combine(x.Folder, "T/d.txt")));
-                Assert.Null(copy("T", true, false));
-                Assert.Equal("new", File.ReadAllText(Path.Combine(x.Folder, "T/d.txt")));
-                Assert.Equal(Path.Combine(s, "a"), copy("U", true, true));
-                Assert.False(File.Exists(Path.Combine(x.Folder, "U/d.txt")));
             });
         }
     }

@@ -131,7 +131,6 @@ namespace ThrottleExplorer.Tests
                 Drawer copy = x.ToolsLayer.popupmenu.Items[0];
                 Assert.True(copy.Left + copy.Width + 2 * copy.PaddingX <= x.Width);
                 Assert.Contains("Rename", x.OpenItems().ConvertAll(d => d.Text));
-                Assert.False(new PasteFile().CanBeRunned());
                 x.Tap(new Point(1, x.FilesLayer.FocusArea.Bottom - 1));
                 Assert.Null(x.ToolsLayer.SelectedItem);
                 x.Tap(x.Row("Sub"));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using ThrottleExplorer.Util;
 
@@ -44,6 +45,10 @@ namespace System.IO {
 	public class xDirectory {
 		public bool Overwrite = false;
 		private volatile bool cancel = false;
+		// The whole tree is listed before anything is made, so a folder pasted inside itself is
+		// copied as it was when the copy started.
+		private Dictionary<string, DirectoryInfo[]> listedFolders = new Dictionary<string, DirectoryInfo[]> ();
+		private Dictionary<string, FileInfo[]> listedFiles = new Dictionary<string, FileInfo[]> ();
 
 		public event CopyCompleteEventHandler CopyComplete;
 		public event CopyErrorEventHandler CopyError;
@@ -51,6 +56,7 @@ namespace System.IO {
 		public void StartCopy ( DirectoryInfo source, DirectoryInfo destination ) {
 			cancel = false;
 			Thread worker = new Thread ( delegate () {
+				Index ( source );
 				Copy ( source, destination );
 				if ( CopyComplete != null ) CopyComplete ( this, new CopyCompleteEventArgs () );
 			} );
@@ -62,14 +68,23 @@ namespace System.IO {
 			cancel = true;
 		}
 
+		private void Index ( DirectoryInfo source ) {
+			try {
+				listedFiles[source.FullName] = source.GetFiles ();
+				listedFolders[source.FullName] = source.GetDirectories ();
+			} catch ( Exception ) {
+				return;
+			}
+			foreach ( DirectoryInfo folder in listedFolders[source.FullName] ) Index ( folder );
+		}
+
 		private void Copy ( DirectoryInfo source, DirectoryInfo destination ) {
 			DirectoryInfo[] folders;
 			FileInfo[] files;
-			// The source is listed before the destination is made, so a folder pasted inside itself
-			// does not copy its own copy.
+			// A folder that could not be listed has no entry and is reported here.
 			try {
-				folders = source.GetDirectories ();
-				files = source.GetFiles ();
+				folders = listedFolders[source.FullName];
+				files = listedFiles[source.FullName];
 				destination.Create ();
 			} catch ( Exception ) {
 				Error ( source );

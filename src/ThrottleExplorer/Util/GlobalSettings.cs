@@ -229,7 +229,7 @@ namespace ThrottleExplorer.Util
         {
             VGA = (Math.Max(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height) > 400);
             _NumberFormatInfo.NumberDecimalSeparator = ".";
-            lpath = Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+            lpath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             // Defaults are set before the file is read, so values from the file override them.
             SkinPath = "Default";
             HideOptionsWhenScrolling = false;

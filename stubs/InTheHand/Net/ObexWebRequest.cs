@@ -33,7 +33,7 @@ namespace InTheHand.Net
             string device = Path.Combine(BluetoothRadio.DevicesFolder, target.Substring(0, slash));
             if (!Directory.Exists(device))
                 return new ObexWebResponse(HttpStatusCode.NotFound);
-            File.WriteAllBytes(Path.Combine(device, Uri.UnescapeDataString(target.Substring(slash + 1))), content);
+            File.WriteAllBytes(Path.Combine(device, target.Substring(slash + 1)), content);
             return new ObexWebResponse(HttpStatusCode.OK);
         }
     }

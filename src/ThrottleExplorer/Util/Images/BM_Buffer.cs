@@ -124,8 +124,7 @@ namespace ThrottleExplorer.Util.Images {
                     case Mode.Managed:
                         bm = new Bitmap(Width, Height, PixelFormat.Format32bppRgb);
                         g = new GraphicsWrapper(System.Drawing.Graphics.FromImage(bm));
-                        // The Graphics keeps its HDC acquired for the life of the buffer, so hDC
-                        // stays valid for Paint.
+                        // GraphicsWrapper releases the HDC at once; the value stays valid for Paint.
                         hDC = g.GetHdc();
                         break;
                     default:
