@@ -24,9 +24,8 @@ namespace InTheHand.Windows.Forms
             ok.Click += new EventHandler(ok_Click);
             Controls.Add(devices);
             Controls.Add(ok);
-            string folder = BluetoothRadio.DevicesFolder;
-            if (folder != null && Directory.Exists(folder))
-                foreach (DirectoryInfo device in new DirectoryInfo(folder).GetDirectories())
+            if (BluetoothRadio.PrimaryRadio != null)
+                foreach (DirectoryInfo device in new DirectoryInfo(BluetoothRadio.DevicesFolder).GetDirectories())
                     devices.Items.Add(device.Name);
         }
 
