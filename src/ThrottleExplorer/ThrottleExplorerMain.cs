@@ -100,6 +100,8 @@ namespace ThrottleExplorer
                     l.Paint(bm.G);
             }
             e.Graphics.DrawImage(bm.bm, 0,0);
+            // Both Graphics keep their own copy of the clip, so the region can go.
+            r.Dispose();
 
         }
         protected override void OnMouseDown(MouseEventArgs e)

@@ -27,6 +27,7 @@ namespace ThrottleExplorer.Core
             {
                 delfav = f.result;
             }     
+            f.Dispose();
             }
             if (delfav != null)
             {

@@ -5,8 +5,8 @@ using System.IO;
 namespace ThrottleExplorer.Core
 {
     /// <summary>
-    /// Renames the last selected file or folder in its own parent folder. Any exception is
-    /// swallowed, so a failed rename shows no message and no refresh.
+    /// Renames the last selected file or folder in its own parent folder. A failed rename shows an
+    /// error and no refresh.
     /// </summary>
     class Rename: Action
     {
@@ -48,6 +48,7 @@ namespace ThrottleExplorer.Core
             }
             catch (Exception)
             {
+                System.Windows.Forms.MessageBox.Show("Error renaming file", "Error!");
             }
         }
 

@@ -48,6 +48,8 @@ namespace ThrottleExplorer.Util
             IntPtr hImgSmall;
             SHFILEINFO shinfo = new SHFILEINFO();
             hImgSmall = Win32.SHGetFileInfo(fileName, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
+            // A failed lookup leaves no icon handle, so there is no icon to give.
+            if (hImgSmall == IntPtr.Zero) return null;
             // The clone is the returned copy; the native handle is destroyed right after.
             System.Drawing.Icon imageIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
             DestroyIcon(shinfo.hIcon);
@@ -61,6 +63,7 @@ namespace ThrottleExplorer.Util
             IntPtr hImgLarge;
             SHFILEINFO shinfo = new SHFILEINFO();
             hImgLarge = Win32.SHGetFileInfo(fileName, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.SHGFI_ICON | Win32.SHGFI_LARGEICON);
+            if (hImgLarge == IntPtr.Zero) return null;
             System.Drawing.Icon imageIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
             DestroyIcon(shinfo.hIcon);
             return imageIcon;

@@ -113,7 +113,7 @@ namespace ThrottleExplorer.Visual
             if (isOpen || (Locked && (Items.Count == 0 || over) && (this.Action == null || this.Action.CanBeRunned())))
             {
                 if(ImageSel ==null)
-                    g.FillRectangle(new SolidBrush(Controler.Instance.Skin.SelectedColor), new Rectangle(Left, Top, Width + 2 * PaddingX, Height));
+                    using (SolidBrush b = new SolidBrush(Controler.Instance.Skin.SelectedColor)) g.FillRectangle(b, new Rectangle(Left, Top, Width + 2 * PaddingX, Height));
                 else
                 {
                     // The selected image is placed using Image's size, so both images must be set
@@ -134,9 +134,9 @@ namespace ThrottleExplorer.Visual
             if (Text != "")
             {
                 if(this.Action==null || this.Action.CanBeRunned())
-                    g.DrawString(Text, Controler.Instance.Skin.ToolsFont, new SolidBrush(Controler.Instance.Skin.ToolsFontColor), w + Left, Top + (Height - (int)sf.Height) / 2);
+                    using (SolidBrush b = new SolidBrush(Controler.Instance.Skin.ToolsFontColor)) g.DrawString(Text, Controler.Instance.Skin.ToolsFont, b, w + Left, Top + (Height - (int)sf.Height) / 2);
                 else
-                    g.DrawString(Text, Controler.Instance.Skin.ToolsFont, new SolidBrush(Controler.Instance.Skin.ToolsFontDisabledColor), w + Left, Top + (Height - (int)sf.Height) / 2);
+                    using (SolidBrush b = new SolidBrush(Controler.Instance.Skin.ToolsFontDisabledColor)) g.DrawString(Text, Controler.Instance.Skin.ToolsFont, b, w + Left, Top + (Height - (int)sf.Height) / 2);
             }
             if (Items.Count > 0 && Locked)
             {
@@ -207,7 +207,7 @@ namespace ThrottleExplorer.Visual
                     r = new Rectangle(Items[Items.Count - 1].Left, Items[Items.Count - 1].Top, Items[0].Width + 2 * Items[0].PaddingX, Items[0].Top + Items[0].Height - Items[Items.Count - 1].Top);
                 }
                 
-                g.DrawRectangle(new Pen(Controler.Instance.Skin.MenuFrameColor), r);
+                using (Pen p = new Pen(Controler.Instance.Skin.MenuFrameColor)) g.DrawRectangle(p, r);
             }
         }
 
@@ -331,7 +331,7 @@ namespace ThrottleExplorer.Visual
                     foreach (Drawer d in Items)
                     {
                         //Il mouse è sull'item?
-                        if (e.Y > d.Top && e.Y < d.Top + d.Height && e.X > d.Left && e.X < d.Left + d.Width)
+                        if (e.Y > d.Top && e.Y < d.Top + d.Height && e.X > d.Left && e.X < d.Left + d.Width + 2 * d.PaddingX)
                             d.OnMouseUp(e);
                     }
                     Parent.Refresh();
@@ -381,7 +381,7 @@ namespace ThrottleExplorer.Visual
             }
             public override void OnPaint(GraphicsWrapper g)
             {
-                g.DrawLine(new Pen(Controler.Instance.Skin.SeparatorColor), Left, Top, Left + Width + 2 * PaddingX, Top);
+                using (Pen p = new Pen(Controler.Instance.Skin.SeparatorColor)) g.DrawLine(p, Left, Top, Left + Width + 2 * PaddingX, Top);
             }
             /// <summary>
             /// Presses are ignored, so a separator never locks or highlights.

@@ -74,7 +74,7 @@ namespace ThrottleExplorer.Visual {
                 // The frame runs from the first row to the bottom of the last row. Its width is
                 // the last row's width plus padding on both sides.
                 Rectangle r = new Rectangle(Items[0].Left, Items[0].Top, Items[Items.Count - 1].Width + 2 * Items[Items.Count - 1].PaddingX, Items[Items.Count - 1].Top + Items[Items.Count - 1].Height - Items[0].Top);
-                g.DrawRectangle(new Pen(Controler.Instance.Skin.MenuFrameColor), r);
+                using (Pen p = new Pen(Controler.Instance.Skin.MenuFrameColor)) g.DrawRectangle(p, r);
             }
         }
         public override void OnMouseDown(System.Windows.Forms.MouseEventArgs e) {

@@ -163,6 +163,7 @@ namespace ThrottleExplorer.Visual
                     gw.Clip = c;
                     OnPaint(gw);
                     gw.Clip = r;
+                    r.Dispose();
                     c.Dispose();
                 }
                 else OnPaint(gw);

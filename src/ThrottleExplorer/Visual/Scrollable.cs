@@ -147,8 +147,8 @@ namespace ThrottleExplorer.Visual
                 int y = f.Top + gr.Top - listStart;
                 if (y < f.Bottom && y + gr.Height > f.Top)
                 {
-                    gw.DrawString(gr.Name, skin.ToolsFont, new SolidBrush(skin.ToolsFontColor), f.Left + 4, y + 3);
-                    gw.DrawLine(new Pen(skin.MenuFrameColor), f.Left, y + gr.Height - 1, f.Right, y + gr.Height - 1);
+                    using (SolidBrush b = new SolidBrush(skin.ToolsFontColor)) gw.DrawString(gr.Name, skin.ToolsFont, b, f.Left + 4, y + 3);
+                    using (Pen p = new Pen(skin.MenuFrameColor)) gw.DrawLine(p, f.Left, y + gr.Height - 1, f.Right, y + gr.Height - 1);
                 }
                 if (gr.Visible)
                     foreach (Layers.Scrollable.Item it in gr.Items) PaintRow(it, gw, f);

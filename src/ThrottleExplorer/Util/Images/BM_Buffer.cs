@@ -162,10 +162,11 @@ namespace ThrottleExplorer.Util.Images {
         {
             lock (this)
             {
-                // Frees the bitmaps while holding both locks, so a concurrent Paint, which takes
-                // lock(this), never blits from a freed surface.
+                // Frees the Graphics and the bitmaps while holding both locks, so a concurrent
+                // Paint, which takes lock(this), never blits from a freed surface.
                 lock (g)
                 {
+                    g.Dispose();
                     if (bm != null) bm.Dispose();
                     if (png != null) png.Dispose();
                 }
@@ -191,7 +192,7 @@ namespace ThrottleExplorer.Util.Images {
                         case Mode.Managed:
                             // Pixels are stored as B,G,R,A bytes. Rows can carry padding, so each
                             // row starts at y*stride rather than y*Width*4.
-                            BitmapData bmd = bm.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
+                            BitmapData bmd = bm.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                             IntPtr ptr = bmd.Scan0;
                             int nbytes = bmd.Stride * Height;
                             byte[] bytes = new byte[nbytes];
@@ -240,9 +241,11 @@ namespace ThrottleExplorer.Util.Images {
                 switch (mode)
                 {
                     case Mode.Managed:
-                        BitmapData bmd = bm.LockBits(new Rectangle(X,Y,Width,Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
+                        BitmapData bmd = bm.LockBits(new Rectangle(X,Y,Width,Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                         IntPtr ptr = bmd.Scan0;
-                        int nbytes = bmd.Stride * Height;
+                        // Scan0 points at (X, Y) and the stride can be the whole bitmap's, so the
+                        // last row ends Width pixels after its start, not a stride after it.
+                        int nbytes = bmd.Stride * (Height - 1) + Width * 4;
                         byte[] bytes = new byte[nbytes];
                         System.Runtime.InteropServices.Marshal.Copy(ptr, bytes, 0, nbytes);
                         int stride = bmd.Stride;

@@ -89,7 +89,7 @@ namespace ThrottleExplorer.Util.Images
             {
                 lock(this)
                 {
-                    System.Drawing.Graphics.FromHdc(hdc).DrawImage(img, X, Y);
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc)) g.DrawImage(img, X, Y);
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace ThrottleExplorer.Util.Images
             {
                 lock (this)
                 {
-                    System.Drawing.Graphics.FromHdc(hdc).DrawImage(img, new System.Drawing.Rectangle(X, Y, Width, Height), new System.Drawing.Rectangle(0, 0, img.Width, img.Height), System.Drawing.GraphicsUnit.Pixel);
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc)) g.DrawImage(img, new System.Drawing.Rectangle(X, Y, Width, Height), new System.Drawing.Rectangle(0, 0, img.Width, img.Height), System.Drawing.GraphicsUnit.Pixel);
                 }
             }
         }
@@ -143,6 +143,8 @@ namespace ThrottleExplorer.Util.Images
             IntPtr hImgLarge;
             ShellIcon.SHFILEINFO shinfo = new ShellIcon.SHFILEINFO();
             hImgLarge = ShellIcon.Win32.SHGetFileInfo(fileName, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), ShellIcon.Win32.SHGFI_ICON | ShellIcon.Win32.SHGFI_LARGEICON);
+            // A failed lookup, such as for a file deleted since it was listed, gives no icon.
+            if (hImgLarge == IntPtr.Zero) return null;
             System.Drawing.Icon imageIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
             ShellIcon.DestroyIcon(shinfo.hIcon);
             return imageIcon;
@@ -176,7 +178,8 @@ namespace ThrottleExplorer.Util.Images
         }
 
         /// <summary>
-        /// Returns false once disposed, so no icon is loaded after Dispose.
+        /// Returns false once disposed, so no icon is loaded after Dispose, and while the shell has
+        /// no icon for the path.
         /// </summary>
         private bool EnsureLoad()
         {
@@ -186,7 +189,7 @@ namespace ThrottleExplorer.Util.Images
                 {
                     img = GetLargeIcon(path);
                 }
-                return true;
+                return img != null;
             }
             return false;
         }
@@ -209,7 +212,7 @@ namespace ThrottleExplorer.Util.Images
             {
                 lock (this)
                 {
-                    System.Drawing.Graphics.FromHdc(hdc).DrawIcon(img, X, Y);
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc)) g.DrawIcon(img, X, Y);
                 }
             }
         }
@@ -223,7 +226,7 @@ namespace ThrottleExplorer.Util.Images
             {
                 lock (this)
                 {
-                    System.Drawing.Graphics.FromHdc(hdc).DrawIcon(img, X, Y);
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc)) g.DrawIcon(img, X, Y);
                 }
             }
         }

@@ -164,8 +164,8 @@ namespace ThrottleExplorer.Util.Images
                 else
                 {
                     // For example, a 100x80 box and a 60x40 image give padding of 20 and 20.
-                    int PaddingX = (int)(Width - this.Width) / 2;
-                    int PaddingY = (int)(Height - this.Height) / 2;
+                    int PaddingX = (int)(Width - this.Width * Zoom) / 2;
+                    int PaddingY = (int)(Height - this.Height * Zoom) / 2;
 
                     PaintPngStretched(hdc, X + PaddingX, Y + PaddingY, (int)(((float)this.Width) * Zoom), (int)(((float)this.Height) * Zoom), ref innerpng.innerpng);
                 }

@@ -182,8 +182,10 @@ namespace ThrottleExplorer.Util.Images
                         // icon.
                         if (!path.EndsWith(".png") || force)
                         {
-                            disposed = false;
+                            // As with a .png, a failed icon lookup leaves the entry disposed, so a
+                            // later Use tries the load again.
                             GetLargeIcon(path);
+                            disposed = false;
                         }
                         else
                         {
@@ -255,9 +257,9 @@ namespace ThrottleExplorer.Util.Images
                         pool["EXT:" + c] = pl;
                     }
                 }
+                // The count is raised under the pool lock, which Release also takes.
+                pl.usecount++;
             }
-            // The count is raised outside the pool lock.
-            pl.usecount++;
             return pl;
         }
 
@@ -282,6 +284,9 @@ namespace ThrottleExplorer.Util.Images
                     element.usecount--;
                     if (element.usecount <= 0)
                     {
+                        // An entry keyed by path leaves the pool, so its image is freed even when
+                        // it was loaded as an icon.
+                        if (pool.ContainsKey(element.path)) element.scale = true;
                         element.Dispose();
                         if (pool.ContainsKey(element.path))
                             pool.Remove(element.path);

@@ -10,7 +10,7 @@ namespace ThrottleExplorer.Visual.Layers
     {
         protected override void OnPaint(GraphicsWrapper gw)
         {
-            gw.FillRectangle(new SolidBrush(Controler.Instance.Skin.SeparatorColor), new Rectangle(0, 0, Width, Height));
+            using (SolidBrush b = new SolidBrush(Controler.Instance.Skin.SeparatorColor)) gw.FillRectangle(b, new Rectangle(0, 0, Width, Height));
         }
     }
 }

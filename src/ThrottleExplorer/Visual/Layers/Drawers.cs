@@ -82,6 +82,7 @@ namespace ThrottleExplorer.Visual.Layers {
             top.SetControlSize(new Util.GraphicsWrapper(g));
             bottom.Top = Screen.PrimaryScreen.Bounds.Height - bottom.Height;
             bottom.SetControlSize(new Util.GraphicsWrapper(g));
+            g.Dispose();
             top.Top = 0;
 
             // This menu is not attached to either bar: holding a row in the file list opens it.

@@ -45,7 +45,7 @@ namespace ThrottleExplorer.Visual.Layers.Scrollable
             Rectangle r = Rectangle;
             Util.Graphics.Skin skin = Controler.Instance.Skin;
             if (((Visual.Scrollable)Parent).LastSelectedItem == this)
-                g.FillRectangle(new SolidBrush(skin.SelectedColor), r);
+                using (SolidBrush b = new SolidBrush(skin.SelectedColor)) g.FillRectangle(b, r);
             int x = r.Left + 2;
             if (Image != null)
             {
@@ -53,21 +53,27 @@ namespace ThrottleExplorer.Visual.Layers.Scrollable
                 x += (int)Image.Width + 4;
             }
             int fh = (int)skin.ToolsFont.GetHeight();
-            Brush brush = new SolidBrush(skin.ToolsFontColor);
-            if (Description == null || !GlobalSettings.ShowDetails)
+            using (Brush brush = new SolidBrush(skin.ToolsFontColor))
             {
-                g.DrawString(Text, skin.ToolsFont, brush, x, r.Top + (r.Height - fh) / 2);
-                return;
+                if (Description == null || !GlobalSettings.ShowDetails)
+                {
+                    g.DrawString(Text, skin.ToolsFont, brush, x, r.Top + (r.Height - fh) / 2);
+                    return;
+                }
+                g.DrawString(Text, skin.ToolsFont, brush, x, r.Top + r.Height / 2 - fh);
             }
-            g.DrawString(Text, skin.ToolsFont, brush, x, r.Top + r.Height / 2 - fh);
-            Brush detail = new SolidBrush(skin.ToolsFontDisabledColor);
             string[] parts = Description.Split('\t');
-            g.DrawString(parts[0], skin.ToolsFont, detail, x, r.Top + r.Height / 2);
-            if (parts.Length > 1)
+            using (Brush detail = new SolidBrush(skin.ToolsFontDisabledColor))
             {
-                StringFormat right = new StringFormat();
-                right.Alignment = StringAlignment.Far;
-                g.DrawString(parts[1], skin.ToolsFont, detail, new RectangleF(x, r.Top + r.Height / 2, r.Right - 2 - x, fh), right);
+                g.DrawString(parts[0], skin.ToolsFont, detail, x, r.Top + r.Height / 2);
+                if (parts.Length > 1)
+                {
+                    using (StringFormat right = new StringFormat())
+                    {
+                        right.Alignment = StringAlignment.Far;
+                        g.DrawString(parts[1], skin.ToolsFont, detail, new RectangleF(x, r.Top + r.Height / 2, r.Right - 2 - x, fh), right);
+                    }
+                }
             }
         }
     }
