@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using ThrottleExplorer.Util;
 using ThrottleExplorer.Util.Graphics;
 
@@ -136,18 +135,12 @@ namespace ThrottleExplorer.Util.Images
     {
         /// <summary>
         /// The handle from SHGetFileInfo is cloned into a managed Icon and then destroyed, so the
-        /// caller owns only the clone.
+        /// caller owns only the clone. A failed lookup, such as for a file deleted since it was
+        /// listed, gives null.
         /// </summary>
         public static System.Drawing.Icon GetLargeIcon(string fileName)
         {
-            IntPtr hImgLarge;
-            ShellIcon.SHFILEINFO shinfo = new ShellIcon.SHFILEINFO();
-            hImgLarge = ShellIcon.Win32.SHGetFileInfo(fileName, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), ShellIcon.Win32.SHGFI_ICON | ShellIcon.Win32.SHGFI_LARGEICON);
-            // A failed lookup, such as for a file deleted since it was listed, gives no icon.
-            if (hImgLarge == IntPtr.Zero) return null;
-            System.Drawing.Icon imageIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
-            ShellIcon.DestroyIcon(shinfo.hIcon);
-            return imageIcon;
+            return ShellIcon.GetLargeIcon(fileName);
         }
 
         public void Dispose()

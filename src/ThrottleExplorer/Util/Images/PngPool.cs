@@ -286,10 +286,8 @@ namespace ThrottleExplorer.Util.Images
                     {
                         // An entry keyed by path leaves the pool, so its image is freed even when
                         // it was loaded as an icon.
-                        if (pool.ContainsKey(element.path)) element.scale = true;
+                        if (pool.Remove(element.path)) element.scale = true;
                         element.Dispose();
-                        if (pool.ContainsKey(element.path))
-                            pool.Remove(element.path);
                     }
                 }
                 catch (Exception)
