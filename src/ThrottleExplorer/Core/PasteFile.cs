@@ -28,13 +28,13 @@ namespace ThrottleExplorer.Core
                         DirectoryInfo fi = (DirectoryInfo)Controler.Instance.copyfile;
                         // A separator is added only if the folder path lacks one. For the root "\"
                         // this gives "\Name", not "\\Name".
-                        string gebeca = "\\";
+                        string separator = "\\";
                         if (Controler.Instance.CurrentFolder.fileInfo.FullName.EndsWith("\\"))
                         {
-                            gebeca = "";
+                            separator = "";
                         }
                         string Name = fi.Name;
-                        DirectoryInfo dest = new DirectoryInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + gebeca + Name);
+                        DirectoryInfo dest = new DirectoryInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + separator + Name);
 
 
 
@@ -50,7 +50,7 @@ namespace ThrottleExplorer.Core
                         while (!overwrite && dest.Exists)
                         {
                             Name = "Copy of " + Name;
-                            dest = new DirectoryInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + gebeca + Name);
+                            dest = new DirectoryInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + separator + Name);
                         }
 
                         xd = new xDirectory();
@@ -66,13 +66,13 @@ namespace ThrottleExplorer.Core
                     else if (Controler.Instance.copyfile is FileInfo)
                     {
                         FileInfo fi = (FileInfo)Controler.Instance.copyfile;
-                        string gebeca = "\\";
+                        string separator = "\\";
                         if (Controler.Instance.CurrentFolder.fileInfo.FullName.EndsWith("\\"))
                         {
-                            gebeca = "";
+                            separator = "";
                         }
                         string Name = fi.Name;
-                        FileInfo dest = new FileInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + gebeca + Name);
+                        FileInfo dest = new FileInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + separator + Name);
 
 
 
@@ -84,7 +84,7 @@ namespace ThrottleExplorer.Core
                         while (!overwrite && dest.Exists)
                         {
                             Name = "Copy of " + Name;
-                            dest = new FileInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + gebeca + Name);
+                            dest = new FileInfo(Controler.Instance.CurrentFolder.fileInfo.FullName + separator + Name);
                         }
 
                         // Overwrite is true for the same reason: dest is approved or free.

@@ -15,19 +15,19 @@ namespace ThrottleExplorer.Core {
             Item item = Controler.Instance.w.FilesLayer.LastSelectedItem;
             if (item != null && item.tag is FileInfo)
             {
-                FileInfo fib = (FileInfo)item.tag;
-                InTheHand.Windows.Forms.SelectBluetoothDeviceDialog ofd = new InTheHand.Windows.Forms.SelectBluetoothDeviceDialog();
-                ofd.ShowAuthenticated =true;
-                ofd.ShowRemembered = true;
-                ofd.ShowUnknown = true;
-                if (ofd.ShowDialog() == DialogResult.OK)
+                FileInfo file = (FileInfo)item.tag;
+                InTheHand.Windows.Forms.SelectBluetoothDeviceDialog dialog = new InTheHand.Windows.Forms.SelectBluetoothDeviceDialog();
+                dialog.ShowAuthenticated =true;
+                dialog.ShowRemembered = true;
+                dialog.ShowUnknown = true;
+                if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     Cursor.Current = Cursors.WaitCursor;
                     try {
                         // The remote file takes the local file's name.
-                        var u = new Uri("obex://" + ofd.SelectedDevice.DeviceAddress.ToString() + "/" + fib.Name);
+                        var u = new Uri("obex://" + dialog.SelectedDevice.DeviceAddress.ToString() + "/" + file.Name);
                         var req = new ObexWebRequest(u);
-                        req.ReadFile(fib.FullName);
+                        req.ReadFile(file.FullName);
 
                         // The raw OBEX status is shown to the user. Any failure while building the
                         // request, reading the file or getting the response shows only the generic
@@ -43,7 +43,7 @@ namespace ThrottleExplorer.Core {
                     // error.
                     Cursor.Current = Cursors.Default;
                 }
-                ofd.Dispose();
+                dialog.Dispose();
             }
         }
 

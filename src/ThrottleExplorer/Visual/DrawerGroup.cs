@@ -28,9 +28,8 @@ namespace ThrottleExplorer.Visual {
                 ThrottleImage im = ImageFactory.GetInstance(Controler.Instance.Skin.SortIcon);
                 int h = (int)im.Height;im.Dispose();
                 int t = Top;
-                int X = 0, Y = 0;
-                foreach (Drawer o in Items) {
-                    Drawer od = (Drawer)o;
+                int menuHeight = 0, menuWidth = 0;
+                foreach (Drawer od in Items) {
                     od.Parent = Parent;
                     if (od.back == null) od.back = ImageFactory.GetInstance(Controler.Instance.Skin.MenuOptionBack);
                     od.SetSize(g);
@@ -39,36 +38,34 @@ namespace ThrottleExplorer.Visual {
                     t += od.Height;
 
                     od.Left = l;
-                    // X accumulates the total menu height and Y holds the widest row.
-                    X += od.Height;
-                    Y = Math.Max(Y, od.Width);
+                    menuHeight += od.Height;
+                    menuWidth = Math.Max(menuWidth, od.Width);
                 }
 
                 // Shifts the menu up when it would pass the focus area's bottom edge. For example,
                 // Top 300, height 120 and Bottom 400 give Top 280.
-                if (Top + X > Parent.FocusArea.Bottom) {
-                    Top = Parent.FocusArea.Bottom - X;
+                if (Top + menuHeight > Parent.FocusArea.Bottom) {
+                    Top = Parent.FocusArea.Bottom - menuHeight;
                 }
 
                 // Assumes Items holds at least one row. Shifts the menu left when it would pass the
                 // right edge.
-                if (l + Y + Items[0].PaddingX * 2 > Parent.Width) {
-                    Left = Parent.Width - Y - Items[0].PaddingX * 2;
+                if (l + menuWidth + Items[0].PaddingX * 2 > Parent.Width) {
+                    Left = Parent.Width - menuWidth - Items[0].PaddingX * 2;
                 }
                 l = Left;
 
                 t = Top;
                 // A negative coordinate means the menu is centred on that axis.
-                if (l < 0) l = (Parent.Width - Y - Items[0].PaddingX * 2) / 2;
-                if (t < 0) t = (Parent.Height - X) / 2;
+                if (l < 0) l = (Parent.Width - menuWidth - Items[0].PaddingX * 2) / 2;
+                if (t < 0) t = (Parent.Height - menuHeight) / 2;
 
-                foreach (Drawer o in Items) {
-                    Drawer od = (Drawer)o;
+                foreach (Drawer od in Items) {
                     od.Top = t;
                     t += od.Height;
 
                     od.Left = l;
-                    od.Width = Y;
+                    od.Width = menuWidth;
                     od.Paint(g);
                 }
                 // The frame runs from the first row to the bottom of the last row. Its width is

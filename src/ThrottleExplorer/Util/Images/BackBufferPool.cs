@@ -43,15 +43,15 @@ namespace ThrottleExplorer.Util.Images
         /// </summary>
         public static void FreeAll()
         {
-            List<IDisposable> pp = new List<IDisposable>();
+            List<IDisposable> idle = new List<IDisposable>();
             foreach (PooledBuffer b in pool)
             {
                 if (!b.curentlyUsed)
                 {
-                    pp.Add(b);
+                    idle.Add(b);
                 }
             }
-            foreach (IDisposable b in pp)
+            foreach (IDisposable b in idle)
             {
                 b.Dispose();
             }
@@ -70,19 +70,19 @@ namespace ThrottleExplorer.Util.Images
                 // A MemoryPolicy of 10 turns eviction off.
                 if (Count > GlobalSettings.MemoryPolicy && GlobalSettings.MemoryPolicy != 10)
                 {
-                    bool toofast = false;
+                    bool noneIdle = false;
                     // Evicts idle buffers one at a time, lowest score first, until the idle count
                     // is within MemoryPolicy. It stops early if no idle buffer is left.
-                    while (Count > GlobalSettings.MemoryPolicy && !toofast)
+                    while (Count > GlobalSettings.MemoryPolicy && !noneIdle)
                     {
-                        PooledBuffer benc = null;
-                        long timeenc = 0;
+                        PooledBuffer lowest = null;
+                        long lowestScore = 0;
                         foreach (PooledBuffer b in pool)
                         {
-                            if ((benc == null || b.TimeToLoad < timeenc) && !b.curentlyUsed)
+                            if ((lowest == null || b.TimeToLoad < lowestScore) && !b.curentlyUsed)
                             {
-                                benc = b;
-                                timeenc = b.TimeToLoad;
+                                lowest = b;
+                                lowestScore = b.TimeToLoad;
                             }
                             // Each pass raises the score of buffers in use and lowers idle ones by
                             // 2. Idle buffers drift toward eviction, and buffers in use are
@@ -92,13 +92,13 @@ namespace ThrottleExplorer.Util.Images
                             if(!b.curentlyUsed)
                                 b.TimeToLoad-=2;
                         }
-                        if (benc != null)
+                        if (lowest != null)
                         {
-                            benc.Dispose();
+                            lowest.Dispose();
                         }
                         else
                         {
-                            toofast = true;
+                            noneIdle = true;
                         }
                     }
                 }

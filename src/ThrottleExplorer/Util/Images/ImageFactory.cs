@@ -190,7 +190,7 @@ namespace ThrottleExplorer.Util.Images
         /// <summary>
         /// The root folder's icon is loaded once and shared by all instances.
         /// </summary>
-        private static System.Drawing.Icon GetRI()
+        private static System.Drawing.Icon GetRootIcon()
         {
             if (RootIcon == null)
             {
@@ -239,12 +239,12 @@ namespace ThrottleExplorer.Util.Images
         {
             // Size comes from the root folder's icon, not this file's icon, so it is known without
             // loading this file's icon.
-            get { return (uint)(Disposed?0:GetRI().Width); }
+            get { return (uint)(Disposed?0:GetRootIcon().Width); }
         }
 
         public uint Height
         {
-            get { return (uint)(Disposed?0:GetRI().Height); }
+            get { return (uint)(Disposed?0:GetRootIcon().Height); }
         }
     }
 }
