@@ -94,7 +94,7 @@ namespace ThrottleExplorer{
                 if (NeedIndent) WriteIndent();
                 // The line is prefixed as "HH:mm:ss  GC.memory: 1.5MB: text". With 1,572,864 bytes
                 // allocated, that gives 1.5. GetTotalMemory(false) does not force a collection.
-                if (writer != null)  writer.WriteLine(DateTime.Now.ToString("HH:mm:ss")+"  GC.memory: " + ((double)GC.GetTotalMemory(false) / Math.Pow(2, 20)).ToString()+"MB: " +message);
+                if (writer != null)  writer.WriteLine(DateTime.Now.ToString("HH:mm:ss")+"  GC.memory: " + (GC.GetTotalMemory(false) / Math.Pow(2, 20)).ToString()+"MB: " +message);
                 // Sets NeedIndent so the next write starts with an indent.
                 NeedIndent = true;
             } catch (Exception) {

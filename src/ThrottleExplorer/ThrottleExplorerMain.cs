@@ -106,7 +106,7 @@ namespace ThrottleExplorer
         }
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            p = new Point(e.X,e.Y);;
+            p = new Point(e.X,e.Y);
             // Capture keeps move and up events coming when the pointer leaves the form. It is
             // released in OnMouseUp.
             APIs.SetCapture(this.Handle);

@@ -17,10 +17,10 @@ namespace ThrottleExplorer.Core
 
                 if (it != null && it.tag is FileSystemInfo)
                 {
-                    DialogResult res = (MessageBox.Show("Are you sure?", "Delete file", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2));
+                    DialogResult res = MessageBox.Show("Are you sure?", "Delete file", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                     if (res == DialogResult.Yes)
                     {
-                        FileSystemInfo file = (it.tag as FileSystemInfo);
+                        FileSystemInfo file = it.tag as FileSystemInfo;
 
                         if (file is DirectoryInfo)
                             (file as DirectoryInfo).Delete(true);

@@ -17,7 +17,7 @@ namespace ThrottleExplorer.Core
                 Visual.Layers.Scrollable.Item item = Controler.Instance.w.FilesLayer.LastSelectedItem;
                 if (item != null && item.tag is FileSystemInfo)
                 {
-                    FileSystemInfo fsi = (item.tag as FileSystemInfo);
+                    FileSystemInfo fsi = item.tag as FileSystemInfo;
                     
                         string s = Microsoft.VisualBasic.Interaction.InputBox("Insert the new name", "Rename", fsi.Name, 0, 0);
                         if (s != null && s.Length > 0)

@@ -110,7 +110,7 @@ namespace ThrottleExplorer.Util
             }
             set
             {
-                GlobalSettings.values[VIBRATELED] = "" + value.ToString();
+                GlobalSettings.values[VIBRATELED] = value.ToString();
             }
         }
 

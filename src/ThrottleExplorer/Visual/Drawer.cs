@@ -105,7 +105,7 @@ namespace ThrottleExplorer.Visual
             // The background covers Width plus PaddingX on both sides. For example, Width 40 and
             // PaddingX 4 give 48 px.
             if (back!=null) back.Draw(g.GetHdc(), Left, Top, Width + 2 * PaddingX, Height);
-            int w = (int)PaddingX;
+            int w = PaddingX;
 
             // Highlight when this entry's menu is open, or when it is pressed and is either a leaf
             // or under the pointer. An entry whose action cannot run is never highlighted this

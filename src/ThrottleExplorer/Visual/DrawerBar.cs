@@ -44,11 +44,7 @@ namespace ThrottleExplorer.Visual {
 			NeedLocation = false;
 			height = 0;
 
-			Drawer l;
-
-			foreach ( Drawer l0 in Left ) {
-				l = l0;
-
+			foreach ( Drawer l in Left ) {
 				l.Parent = this.Parent;
 				l.Top = top;
 				l.Left = i;
@@ -65,31 +61,25 @@ namespace ThrottleExplorer.Visual {
 			i = Parent.Width;
 
 			foreach ( Drawer r in Right ) {
-				l = r;
+				r.Parent = this.Parent;
+				r.Top = top;
 
-				l.Parent = this.Parent;
-				l.Top = top;
+				r.SetSize ( g );
 
-				l.SetSize ( g );
+				i -= r.Width;
+				r.Left = i;
 
-				i -= l.Width;
-				l.Left = i;
-
-				height = Math.Max ( height, l.Height );
+				height = Math.Max ( height, r.Height );
 			}
 
 			// Second pass stretches every drawer to the tallest one, which is only known after
 			// both sides are measured.
-			foreach ( Drawer l0 in Left ) {
-				l = l0;
-
+			foreach ( Drawer l in Left ) {
 				l.Height = Math.Max ( height, l.Height );
 			}
 
 			foreach ( Drawer r in Right ) {
-				l = r;
-
-				l.Height = Math.Max ( height, l.Height );
+				r.Height = Math.Max ( height, r.Height );
 			}
 
 			// With no right drawers the last left drawer fills the rest of the width, e.g. parent
@@ -105,18 +95,12 @@ namespace ThrottleExplorer.Visual {
 			// The background sits at the parent's bottom whenever the bar is not at Top 0.
 			if ( back != null ) back.Draw ( g.GetHdc (), 0, Top == 0 ? 0 : Parent.Height - ( int ) back.Height );
 
-			Drawer l;
-
-			foreach ( Drawer d0 in Left ) {
-				l = d0;
-
+			foreach ( Drawer l in Left ) {
 				l.Paint ( g );
 			}
 
 			foreach ( Drawer r in Right ) {
-				l = r;
-
-				l.Paint ( g );
+				r.Paint ( g );
 			}
 		}
 
@@ -127,24 +111,18 @@ namespace ThrottleExplorer.Visual {
 		public override void OnMouseDown ( MouseEventArgs e ) {
 			bool update = false;
 
-			Drawer a;
-
 			foreach ( Drawer l in Left ) {
-				a = l;
-
 				// A locked drawer receives the press even when the pointer is outside it; bounds
 				// are exclusive on all edges.
-				if ( ( e.Y > a.Top && e.Y < a.Top + a.Height ) && ( e.X > a.Left && e.X < a.Left + a.Width ) || a.Locked ) {
-					a.OnMouseDown ( e );
+				if ( ( e.Y > l.Top && e.Y < l.Top + l.Height ) && ( e.X > l.Left && e.X < l.Left + l.Width ) || l.Locked ) {
+					l.OnMouseDown ( e );
 					update = true;
 				}
 			}
 
 			foreach ( Drawer r in Right ) {
-				a = r;
-
-				if ( ( e.Y > a.Top && e.Y < a.Top + a.Height ) && ( e.X > a.Left && e.X < a.Left + a.Width ) || a.Locked ) {
-					a.OnMouseDown ( e );
+				if ( ( e.Y > r.Top && e.Y < r.Top + r.Height ) && ( e.X > r.Left && e.X < r.Left + r.Width ) || r.Locked ) {
+					r.OnMouseDown ( e );
 					update = true;
 				}
 			}
@@ -155,23 +133,17 @@ namespace ThrottleExplorer.Visual {
 		public override void OnMouseUp ( MouseEventArgs e ) {
 			bool update = false;
 
-			Drawer a;
-
 			foreach ( Drawer l in Left ) {
-				a = l;
-
 				// Same rule as presses, so a locked drawer also sees the matching release.
-				if ( ( e.Y > a.Top && e.Y < a.Top + a.Height ) && ( e.X > a.Left && e.X < a.Left + a.Width ) || a.Locked ) {
-					a.OnMouseUp ( e );
+				if ( ( e.Y > l.Top && e.Y < l.Top + l.Height ) && ( e.X > l.Left && e.X < l.Left + l.Width ) || l.Locked ) {
+					l.OnMouseUp ( e );
 					update = true;
 				}
 			}
 
 			foreach ( Drawer r in Right ) {
-				a = r;
-
-				if ( ( e.Y > a.Top && e.Y < a.Top + a.Height ) && ( e.X > a.Left && e.X < a.Left + a.Width ) || a.Locked ) {
-					a.OnMouseUp ( e );
+				if ( ( e.Y > r.Top && e.Y < r.Top + r.Height ) && ( e.X > r.Left && e.X < r.Left + r.Width ) || r.Locked ) {
+					r.OnMouseUp ( e );
 					update = true;
 				}
 			}

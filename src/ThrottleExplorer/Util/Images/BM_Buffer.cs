@@ -66,7 +66,7 @@ namespace ThrottleExplorer.Util.Images {
 
         private const int BI_RGB = 0;
         private const int DIB_RGB_COLORS = 0;   // color table in RGBs
-        private const int SRCCOPY = (int)0x00CC0020; /* dest = source                   */
+        private const int SRCCOPY = 0x00CC0020; /* dest = source                   */
 
 
         /// <summary>

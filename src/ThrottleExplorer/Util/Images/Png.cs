@@ -167,7 +167,7 @@ namespace ThrottleExplorer.Util.Images
                     int PaddingX = (int)(Width - this.Width * Zoom) / 2;
                     int PaddingY = (int)(Height - this.Height * Zoom) / 2;
 
-                    PaintPngStretched(hdc, X + PaddingX, Y + PaddingY, (int)(((float)this.Width) * Zoom), (int)(((float)this.Height) * Zoom), ref innerpng.innerpng);
+                    PaintPngStretched(hdc, X + PaddingX, Y + PaddingY, (int)(this.Width * Zoom), (int)(this.Height * Zoom), ref innerpng.innerpng);
                 }
             }
         }
