@@ -76,18 +76,18 @@ namespace ThrottleExplorer
             w.ToolsLayer.Favorites.Clear();
             // The first row is always the "Add current" entry, with a text part on the left and a
             // button on the right, both running the same action.
-            DrawerBarExt di = new DrawerBarExt(w.ToolsLayer);
-            di.ItemsLeft.Add(new Drawer(null,"Add current",new ActionAddFavorite()));
-            di.ItemsRight.Add(new Drawer(ImageFactory.GetInstance(Skin.GetInstance().ButtonAdd),ImageFactory.GetInstance(Skin.GetInstance().ButtonAdd_Sel),null,new ActionAddFavorite()));
-            w.ToolsLayer.Favorites.Items.Add(di);
+            DrawerBarExt row = new DrawerBarExt(w.ToolsLayer);
+            row.ItemsLeft.Add(new Drawer(null,"Add current",new ActionAddFavorite()));
+            row.ItemsRight.Add(new Drawer(ImageFactory.GetInstance(Skin.GetInstance().ButtonAdd),ImageFactory.GetInstance(Skin.GetInstance().ButtonAdd_Sel),null,new ActionAddFavorite()));
+            w.ToolsLayer.Favorites.Items.Add(row);
             foreach (string favorite in GlobalSettings.Favorites)
             {
-                di = new DrawerBarExt(w.ToolsLayer);
+                row = new DrawerBarExt(w.ToolsLayer);
                 // Each favourite shows only its last path part, but opens and removes by its full
                 // path.
-                di.ItemsLeft.Add(new Drawer(null, new DirectoryInfo(favorite).Name, new ActionOpenFolder(favorite)));
-                di.ItemsRight.Add(new Drawer(ImageFactory.GetInstance(Skin.GetInstance().ButtonDel),ImageFactory.GetInstance(Skin.GetInstance().ButtonDel_Sel),null,new ActionRemoveFavorite(favorite)));
-                w.ToolsLayer.Favorites.Items.Add(di);
+                row.ItemsLeft.Add(new Drawer(null, new DirectoryInfo(favorite).Name, new ActionOpenFolder(favorite)));
+                row.ItemsRight.Add(new Drawer(ImageFactory.GetInstance(Skin.GetInstance().ButtonDel),ImageFactory.GetInstance(Skin.GetInstance().ButtonDel_Sel),null,new ActionRemoveFavorite(favorite)));
+                w.ToolsLayer.Favorites.Items.Add(row);
             }
         }
 

@@ -48,16 +48,16 @@ namespace ThrottleExplorer.Core
 
         internal class SetScrollingCollapsedState : Action
         {
-            private bool flag = false;
+            private bool collapse = false;
 
             public SetScrollingCollapsedState(bool collapse)
             {
-                flag = collapse;
+                this.collapse = collapse;
             }
 
             public override void Execute()
             {
-                Controler.Instance.w.FilesLayer.SetColapsed(flag);
+                Controler.Instance.w.FilesLayer.SetColapsed(collapse);
                 Controler.Instance.w.FilesLayer.ListStart = Controler.Instance.w.FilesLayer.ListStart;
                 Controler.Instance.w.Refresh();
             }
@@ -70,7 +70,7 @@ namespace ThrottleExplorer.Core
                 {
                     vis += gr.Visible ? 1 : 0;
                 }
-                return (total > 0 && (flag ?  vis > 0 : vis < total));
+                return (total > 0 && (collapse ?  vis > 0 : vis < total));
             }
         }
 }
